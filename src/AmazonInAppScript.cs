@@ -88,7 +88,7 @@ public class AmazonInAppScript : MonoBehaviour
             }
             if (Sku == "bonus_30")
             {
-                bonusScript.Active_bonus("7", "bonus_7");
+                bonusScript.Active_bonus("30", "bonus_30");
             }
             iapService.RemovePurchaseResponseListener(new com.amazon.device.iap.cpt.PurchaseResponseDelegate(EventHandler));
             ValidPayment(PurchaseReceitId);

@@ -20,7 +20,7 @@ public class CalculEloScript : MonoBehaviour {
 
   public void new_rating_player_1(float test) {}
 
-  private float Estimation(float player_1, float player_2) {
+  public static float Estimation(float player_1, float player_2) {
     float Ea = 0f;
     Ea = 1f / (1f + Mathf.Pow(10f, (player_2 - player_1) /
                                        400f));
@@ -28,7 +28,7 @@ public class CalculEloScript : MonoBehaviour {
     return Ea;
   }
 
-  private int K_value(float elo) {
+  public static int K_value(float elo) {
     if (elo < 1000) {
       return 80;
     }

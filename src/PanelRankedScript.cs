@@ -255,6 +255,7 @@ public class PanelRankedScript : MonoBehaviour
         allSlider[posRank].value = (float)wins;
 
         DefineRewards(posRank, wins);
+        HideRewardsCollected(posRank, wins);
     }
 
     /// <summary>

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuSoundsScript : MonoBehaviour
+{
+    public AudioClip[] sounds;
+}
