@@ -50,6 +50,7 @@ public class AmazonInAppScript : MonoBehaviour
 		skuInput.Sku = string.Empty + sku;
 		com.amazon.device.iap.cpt.RequestOutput response = iapService.Purchase(skuInput);
 		string requestId = response.RequestId;
+		iapService.RemovePurchaseResponseListener(new com.amazon.device.iap.cpt.PurchaseResponseDelegate(EventHandler));
 		iapService.AddPurchaseResponseListener(new com.amazon.device.iap.cpt.PurchaseResponseDelegate(EventHandler));
 	}
 	private void  EventHandler(com.amazon.device.iap.cpt.PurchaseResponse args)
