@@ -268,7 +268,7 @@ public class PanelRankedScript : MonoBehaviour
 
         if (win >= 2 && ObscuredPrefs.GetInt("ranked_2", -1) != day) {
             ObscuredPrefs.SetInt("ranked_2", day);
-            RewardsPlayer(posRank, win);
+            RewardsPlayer(posRank, 2);
         }
         if (win == 3 && ObscuredPrefs.GetInt("ranked_3", -1) != day) {
             ObscuredPrefs.SetInt("ranked_3", day);

@@ -271,6 +271,61 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void The_ranked_panel_shows_the_cup_the_promotion_and_pays_rewards_once_a_day()
+    {
+        PlayerPrefs.SetInt("day_reward", Day);
+        Settings.myRating = 1650;
+        Settings.myRankedWin = 3;
+        Open("panel_ranked");
+        Do("wait 0.1");
+
+        Assert.Equal("cup_rock", Get<Image>("ranked_cup").sprite.name);
+        Assert.Equal("contour_rock", Get<Image>("ranked_contour").sprite.name);
+        Assert.True(Active("ranked_promoted") && Active("ranked_rewards_rock") && Active("ranked_reward_rock_5"));
+        Assert.Equal("cup_rock", Get<Image>("ranked_promoted_cup").sprite.name);
+        Assert.Equal("rock", Settings.myCup);
+        Assert.Equal(5 + 10, Settings.myGold);
+        Assert.False(Active("ranked_reward_rock_2") || Active("ranked_reward_rock_3"));
+        Assert.Equal(3, Get<Slider>("ranked_slider_rock").value);
+
+        Menu();
+        Open("panel_ranked");
+        Do("wait 0.1", "call panel_ranked PanelRankedScript.ShowLeaderBoard");
+        Assert.Equal(15, Settings.myGold);
+        Assert.False(Active("ranked_promoted") || Active("ranked_reward_popup"));
+        Assert.True(Logged("Social: the leaderboard shows nothing"));
+    }
+
+    [Fact]
+    public void Promotion_goes_one_cup_up_only_and_rewards_follow_the_cup_and_the_day()
+    {
+        Settings.myRating = 2300;
+        Settings.myCup = "silver";
+        Settings.myRankedWin = 12;
+        Open("panel_ranked");
+        Do("wait 0.1");
+        Assert.Equal("cup_gold", Get<Image>("ranked_promoted_cup").sprite.name);
+        Assert.Equal("diamond", Settings.myCup);
+        Assert.Equal(50, Settings.myGold);
+        Assert.Equal(5, Settings.myNewChest);
+        Assert.Equal("10", Text("ranked_wins"));
+
+        Settings.myRating = 1500;
+        Settings.myRankedWin = 4;
+        PlayerPrefs.SetInt("day_reward", 1);
+        PlayerPrefs.SetInt("acceptConnectGPS", 1);
+        Menu();
+        Open("panel_ranked");
+        Do("wait 0.1", "call panel_ranked PanelRankedScript.ShowLeaderBoard");
+        Assert.False(Active("ranked_promoted"));
+        Assert.Equal("wood", Settings.myCup);
+        Assert.Equal(55, Settings.myGold);
+        Assert.Equal("5", Text("ranked_reward_count"));
+        Assert.Equal(1, PlayerPrefs.GetInt("acceptConnectGPS"));
+        Assert.False(Logged("leaderboard shows"));
+    }
+
+    [Fact]
     public void The_rate_prompt_closes_and_only_rate_and_no_stop_it()
     {
         Open("panel_rate");
