@@ -45,6 +45,12 @@ namespace Host
                     case "join":
                         PhotonPlayer p = PhotonCloud.PlayerJoins();
                         return Act(p == null ? "nobody joins: not in a room" : "player " + p.ID + " joins");
+                    case "open":
+                        if (args.Count < 3)
+                            throw new CommandError("open LOBBY MAX C0 [NAME]");
+                        Room room = PhotonCloud.OpenRoom(args[0], (int)Number(args.Skip(1).ToList()), (int)Number(args.Skip(2).ToList()));
+                        room.name = args.Count > 3 ? args[3] : room.name;
+                        return "a player elsewhere waits in room " + room.name;
                     case "leave":
                         return Act(PhotonCloud.PlayerLeaves((int)Number(args)) ? "player " + args[0] + " leaves" : "no player " + args[0] + " elsewhere in the room");
                     case "drop":
