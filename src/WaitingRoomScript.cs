@@ -216,6 +216,7 @@ public class WaitingRoomScript : Photon.MonoBehaviour
         if (GameStateScript.curr_game == GameStateScript.game.friends)
         {
             RoomOptions roomOptions = new RoomOptions() { isVisible = false };
+            waitingCanvas = GameObject.Find("Canvas").GetComponent<WaitingCanvasScript>();
             if ((GameStateScript.game_key == string.Empty))
             {
                 WWW file = new WWW("http://games.example/get_key.php");
@@ -417,7 +418,7 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     {
         count_player--;
 
-        if (GameStateScript.curr_game == GameStateScript.game.friends && count_player <= 0)
+        if (GameStateScript.curr_game == GameStateScript.game.friends && count_player <= 1)
         {
             waitingCanvas.HideLaunchButton();
         }
@@ -826,7 +827,7 @@ public class WaitingRoomScript : Photon.MonoBehaviour
         photonView.RPC("ShowStuffLoading", PhotonTargets.AllBuffered,
 			PhotonNetwork.player.ID,
 			PlayerPrefs.GetString("pseudo", string.Empty),
-			CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("device_ID", 1),
+			settings.myLevel,
 			star_level,
 			PlayerPrefs.GetInt("pos_faces", 0),
 			PlayerPrefs.GetInt("pos_hair_n", 0),
