@@ -62,6 +62,8 @@ namespace Host
                     case "ping":
                         PhotonCloud.Ping = (int)Number(args);
                         return string.Empty;
+                    case "remote":
+                        return Act(Remote(args));
                     case "speedhack":
                         Engine.SpeedHack = Number(args);
                         return "the game clock runs " + args[0] + " times as fast as the device clock";
@@ -254,6 +256,24 @@ namespace Host
                     return Engine.Contact(a, b) ? string.Empty : "no contact: an object is inactive or its collider is off";
             }
             throw new CommandError("two objects are needed: " + string.Join(" ", args));
+        }
+
+        /// <summary>remote ID X,Y[,Z]: the cube of player ID elsewhere appears there, or, once it is here, its owner sends that position as its ExtraLerp writes it.</summary>
+        static string Remote(List<string> args)
+        {
+            int id = (int)Number(args);
+            if (args.Count < 2 || PhotonNetwork.room == null || id == PhotonNetwork.player.ID)
+                throw new CommandError("in a room, the ID of a player elsewhere and a position are needed");
+            Vector3 position = (Vector3)Convert(args[1], typeof(Vector3));
+            PhotonView view = Engine.Objects.Select(go => go.GetComponent<PhotonView>()).FirstOrDefault(v => v != null && v.ownerId == id && v.tag == "Player");
+            if (view == null)
+                return PhotonCloud.Instantiate(id, "PlayerArrow", position, Quaternion.identity).name + " of player " + id + " appears";
+            Quaternion rotation = view.transform.rotation;
+            PhotonStream stream = new PhotonStream(true, null);
+            stream.Serialize(ref position);
+            stream.Serialize(ref rotation);
+            PhotonCloud.Receive(view, stream.ToArray());
+            return string.Empty;
         }
 
         static void List(GameObject go, int depth, StringBuilder list)
