@@ -44,17 +44,11 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject copy = Engine.Clone(original as GameObject ?? ((Component)original).gameObject);
+            GameObject copy = Engine.Clone((GameObject)original);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             Engine.Wake(copy);
-            return original is Component ? (Object)copy.GetComponent(original.GetType()) : copy;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            GameObject go = original as GameObject ?? ((Component)(Object)original).gameObject;
-            return (T)Instantiate(original, go.transform.position, go.transform.rotation);
+            return copy;
         }
     }
 
@@ -176,11 +170,9 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Transform : Component, IEnumerable
@@ -347,7 +339,6 @@ namespace UnityEngine
             SpeedHack = 1f;
             Time.Reset();
             Application.loadedLevelName = null;
-            Application.loadedLevel = -1;
             PlayerPrefs.Reset();
             Resources.registry.Clear();
             Random.InitState(1);
@@ -391,7 +382,6 @@ namespace UnityEngine
                 DestroyNow(go);
             Debug.Log("Loading scene " + name);
             Application.loadedLevelName = name;
-            Application.loadedLevel = scene.Item1;
             Time.timeSinceLevelLoadStart = Time.time;
             int first = objects.Count;
             building = true;

@@ -45,7 +45,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
 
         public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 
@@ -132,8 +131,6 @@ namespace UnityEngine
                 client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
             request = client.GetStringAsync(url);
         }
-
-        public bool isDone { get { return request.IsCompleted; } }
 
         public string text { get { Wait(); return result ?? string.Empty; } }
 

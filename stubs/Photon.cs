@@ -24,20 +24,19 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, AllBuffered, OthersBuffered, AllBufferedViaServer }
 
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+public enum PhotonLogLevel { ErrorsOnly }
 
 public enum LobbyType { Default, SqlLobby }
 
-public enum MatchmakingMode { FillRoom, SerialMatching, RandomMatching }
+public enum MatchmakingMode { FillRoom }
 
 public class TypedLobby
 {
     public readonly string name;
-    public readonly LobbyType type;
 
-    public TypedLobby(string name, LobbyType type) { this.name = name; this.type = type; }
+    public TypedLobby(string name, LobbyType type) { this.name = name; }
 
     public static TypedLobby Default { get { return new TypedLobby(string.Empty, LobbyType.Default); } }
 }
@@ -65,8 +64,6 @@ public class Room
     public ExitGames.Client.Photon.Hashtable customProperties = new ExitGames.Client.Photon.Hashtable();
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     internal int masterId, lastId;
-
-    public int playerCount { get { return players.Count; } }
 }
 
 public class PhotonMessageInfo { }
@@ -105,9 +102,9 @@ public class PhotonView : Photon.MonoBehaviour
     /// <summary>Calls the [PunRPC] methods of that name on this object: All targets here and now, ViaServer on the next frame, Others not here.</summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered || (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient))
+        if (target == PhotonTargets.OthersBuffered)
             return;
-        if (target == PhotonTargets.AllViaServer || target == PhotonTargets.AllBufferedViaServer)
+        if (target == PhotonTargets.AllBufferedViaServer)
             Engine.later.Add(() => Execute(methodName, parameters));
         else
             Execute(methodName, parameters);
