@@ -38,6 +38,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Game.Start(Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs", args.Length > 0 ? args[0] : "menu");
+            GameServer.Version = Environment.GetEnvironmentVariable("GAME_SERVER_VERSION") ?? GameServer.Version;
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {
