@@ -104,7 +104,8 @@ namespace Host
             GoogleAnalyticsV3 analytics = Common();
             Go("Admob").AddComponent<AdsScript>();
             AdmobManagerScript admob = Go("AdmobManager").AddComponent<AdmobManagerScript>();
-            Go("GameState").AddComponent<GameStateScript>().admobManager = admob;
+            GameStateScript gameState = Go("GameState").AddComponent<GameStateScript>();
+            gameState.admobManager = admob;
             GameObject bonus = Go("CheckBonus");
             bonus.AddComponent<CheckBonusScript>().bonus_ui = Go("bonus_ui", bonus, false);
             Go("AmazonInApp").AddComponent<AmazonInAppScript>();
@@ -120,11 +121,13 @@ namespace Host
             iab.panelArena = Arena(sounds, iab.shopScript, analytics);
             Daily();
             Ranked();
-            Go("panel_rate", null, false).AddComponent<PanelRateScript>();
+            gameState.panel_rate = Go("panel_rate", null, false);
+            gameState.panel_rate.AddComponent<PanelRateScript>();
 
             Cube(Go("Cube"));
             CameraMenuScript menuCamera = Go("Main Camera").AddComponent<CameraMenuScript>();
             menuCamera.VectorPosition = Many(5, i => new Vector3(i * 10, 1, -10));
+            menuCamera.curr_position = CameraMenuScript.position.menu;
 
             GameObject chest = Go("chest").At(0, 5);
             chest.AddComponent<BoxCollider>();

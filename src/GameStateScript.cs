@@ -18,6 +18,7 @@ public class GameStateScript : MonoBehaviour
     public static string game_key = string.Empty;
 
     public AdmobManagerScript admobManager;
+    public GameObject panel_rate;
 
     private GameSettingsScript settings;
 
@@ -36,12 +37,20 @@ public class GameStateScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Every result counts a game. A ranked win gives back the 20 points WaitingRoomScript took when
+    /// Every result counts a game; the 5th, 10th and 30th open the rate prompt until Rate or No sets
+    /// no_rate. A ranked win gives back the 20 points WaitingRoomScript took when
     /// the match began, plus the Elo gain against the last enemy's rating; a defeat leaves them taken.
     /// </summary>
     void Settle(state result)
     {
         admobManager.ShowAds();
+
+        int games = settings.getNbrGames();
+        if (PlayerPrefs.GetInt("no_rate", 0) == 0 && (games == 5 || games == 10 || games == 30))
+        {
+            PlayerPrefs.SetInt("Propos_rate" + games, 1);
+            panel_rate.SetActive(true);
+        }
 
         if (settings.myArena)
         {
@@ -75,6 +84,12 @@ public class GameStateScript : MonoBehaviour
             curr_state = state.none;
             Application.LoadLevel("waiting");
         }
+    }
+
+    /// <summary>The name typed in the menu, as its input field passes it at the end of the edit.</summary>
+    public void SavePseudo(string pseudo)
+    {
+        PlayerPrefs.SetString("pseudo", pseudo);
     }
 
     public void Join_friends(string key)

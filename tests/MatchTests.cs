@@ -118,8 +118,8 @@ public class MatchTests : GameTest
         Assert.Equal(arrows, Arrows());
     }
 
-    [Fact]
-    public void Five_kills_end_the_duel_the_players_stop_and_four_seconds_later_the_menu_counts_the_game()
+    /// <summary>A duel against the bot, won with five kills.</summary>
+    static void FiveKills()
     {
         BotMatch();
         for (int i = 0; i < 5; i++)
@@ -127,6 +127,12 @@ public class MatchTests : GameTest
             Do(i > 0 ? "wait 2.1" : string.Empty);
             Shoot(Bot);
         }
+    }
+
+    [Fact]
+    public void Five_kills_end_the_duel_the_players_stop_and_four_seconds_later_the_menu_counts_the_game()
+    {
+        FiveKills();
         Assert.True(Active("finish"));
         Assert.False(Active("joystick_move"));
         Assert.False(Get<BotScript>(Bot).enabled);
@@ -140,6 +146,18 @@ public class MatchTests : GameTest
         Assert.False(PhotonNetwork.connected);
         Assert.Equal(GameStateScript.state.none, GameStateScript.curr_state);
         Assert.Equal(1, Settings.myPlayGame);
+    }
+
+    [Fact]
+    public void The_fifth_game_opens_the_rate_prompt_at_the_menu_and_rate_opens_the_store()
+    {
+        Settings.myPlayGame = 4;
+        FiveKills();
+        Do("wait 4.1");
+        Assert.True(Active("panel_rate"));
+        Do("call panel_rate PanelRateScript.Rate");
+        Assert.True(Logged("Rate / Panel / Rate_5") && Logged("Application.OpenURL " + GameSettingsScript.google_play_link));
+        Assert.False(Active("panel_rate"));
     }
 
     [Fact]

@@ -187,7 +187,7 @@ public class MatchmakingTests : GameTest
     [Fact]
     public void The_loading_screen_shows_both_players_then_the_player_and_the_bot_spawn()
     {
-        PlayerPrefs.SetString("pseudo", "Archer");
+        Do("call GameState GameStateScript.SavePseudo Archer");
         PlayerPrefs.SetInt("pos_faces", 2);
         foreach (string[] pref in new[] { new[] { "weapon_pos", "2" }, new[] { "level_2", "3" }, new[] { "helmet_pos", "5" }, new[] { "level_5", "2" }, new[] { "id_helmet", "12" } })
             ObscuredPrefs.SetInt(pref[0], int.Parse(pref[1]));

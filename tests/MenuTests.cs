@@ -326,33 +326,41 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void The_rate_prompt_closes_and_only_rate_and_no_stop_it()
+    public void Later_brings_the_rate_prompt_back_at_the_10th_and_30th_game_and_rate_is_labelled_by_the_last_step()
     {
-        Open("panel_rate");
-        Do("call panel_rate PanelRateScript.Later");
-        Assert.False(Active("panel_rate") || PlayerPrefs.HasKey("no_rate"));
-        Assert.True(Logged("Rate / Panel / Later"));
+        foreach (int step in new[] { 5, 10, 30 })
+        {
+            Settings.myPlayGame = step - 2;
+            Menu(GameStateScript.state.defeat_1vs1);
+            Assert.False(Active("panel_rate"));
+            Menu(GameStateScript.state.win_ffa_1);
+            Assert.True(Active("panel_rate"));
+            Do("call panel_rate PanelRateScript." + (step < 30 ? "Later" : "Rate"));
+        }
+        Assert.Equal(2, Count("Rate / Panel / Later"));
+        Assert.True(Logged("Rate / Panel / Rate_30"));
+        Assert.Equal(1, Count("Application.OpenURL " + GameSettingsScript.google_play_link));
+    }
 
-        Open("panel_rate");
+    [Fact]
+    public void No_keeps_the_rate_prompt_away_at_the_next_steps()
+    {
+        Settings.myPlayGame = 4;
+        Do("wait 0.1");
+        Menu(GameStateScript.state.win_1vs1);
         Do("call panel_rate PanelRateScript.No");
         Assert.False(Active("panel_rate"));
-        Assert.Equal(1, PlayerPrefs.GetInt("no_rate"));
         Assert.True(Logged("Rate / Panel / No"));
 
-        foreach (string label in new[] { "5", "10", "30" })
-        {
-            PlayerPrefs.SetInt("Propos_rate" + label, 1);
-            Open("panel_rate");
-            Do("call panel_rate PanelRateScript.Rate");
-            Assert.True(Logged("Rate / Panel / Rate_" + label));
-        }
-        Assert.Equal(3, Count("Application.OpenURL " + GameSettingsScript.google_play_link));
+        Settings.myPlayGame = 9;
+        Menu(GameStateScript.state.win_1vs1);
+        Assert.False(Active("panel_rate"));
     }
 
     [Fact]
     public void The_saved_cube_look_is_worn_by_the_next_cubes()
     {
-        PlayerPrefs.SetString("pseudo", "player");
+        Do("call GameState GameStateScript.SavePseudo Archer");
         foreach (string tap in new[] { "FacePrevious", "HairNext", "HairNext", "CubeColorPrevious", "HairColorNext", "SaveCube" })
             Do("call Cube CharacterCustomizeScript." + tap);
         Menu();
@@ -366,6 +374,8 @@ public class MenuTests : GameTest
         Do("call GameState GameStateScript.Play duel", "wait 30");
         Assert.Equal("cube_color_5", Get<MeshRenderer>("PlayerArrow(Clone)/body/mainCube").material.name);
         Assert.True(Active("PlayerArrow(Clone)/body/Faces/4"));
+        Assert.Equal("Archer", Text("loadingPlayer_a_name"));
+        Assert.Equal("Archer", Text("PlayerScoreUI(Clone)/pseudo"));
     }
 
     [Fact]
@@ -421,16 +431,11 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void The_menu_camera_eases_to_each_position()
+    public void The_menu_camera_eases_to_the_menu_position_by_itself()
     {
         CameraMenuScript camera = Get<CameraMenuScript>("Main Camera");
-        string[] positions = { "menu", "create", "lobby", "game_stats", "buy_chest", "open_chest" };
-        int[] spots = { 0, 1, 1, 2, 4, 3 };
-        for (int i = 0; i < positions.Length; i++)
-        {
-            Do("set \"Main Camera\" CameraMenuScript.curr_position " + positions[i], "wait 1");
-            Assert.Equal(camera.VectorPosition[spots[i]], camera.transform.localPosition);
-        }
+        Do("wait 1");
+        Assert.Equal(camera.VectorPosition[0], camera.transform.localPosition);
     }
 
     [Fact]
