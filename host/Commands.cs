@@ -44,7 +44,8 @@ namespace Host
                         return Act(Hit(args));
                     case "join":
                         PhotonPlayer p = PhotonCloud.PlayerJoins();
-                        return Act(p == null ? "nobody joins: not in a room" : "player " + p.ID + " joins");
+                        Room joined = PhotonNetwork.room;
+                        return Act(p != null ? "player " + p.ID + " joins" : "nobody joins: " + (joined == null ? "not in a room" : !joined.open ? "the room is closed" : "the room is full"));
                     case "open":
                         if (args.Count < 3)
                             throw new CommandError("open LOBBY MAX C0 [NAME]");
@@ -62,6 +63,8 @@ namespace Host
                     case "ping":
                         PhotonCloud.Ping = (int)Number(args);
                         return string.Empty;
+                    case "send":
+                        return Act(Send(args));
                     case "remote":
                         return Act(Remote(args));
                     case "speedhack":
@@ -256,6 +259,22 @@ namespace Host
                     return Engine.Contact(a, b) ? string.Empty : "no contact: an object is inactive or its collider is off";
             }
             throw new CommandError("two objects are needed: " + string.Join(" ", args));
+        }
+
+        /// <summary>send ID OBJECT METHOD [ARGS]: the client of player ID elsewhere sends that RPC to the object's PhotonView.</summary>
+        static string Send(List<string> args)
+        {
+            int id = (int)Number(args);
+            GameObject go = args.Count < 3 ? null : Find(args[1]);
+            if (go == null || go.GetComponent<PhotonView>() == null)
+                throw new CommandError("send ID OBJECT METHOD [ARGS]: an object with a PhotonView is needed");
+            string[] values = args.Skip(3).ToArray();
+            MethodInfo method = go.GetComponents<MonoBehaviour>().SelectMany(m => m.GetType().GetMethods(Members))
+                .FirstOrDefault(m => m.Name == args[2] && m.IsDefined(typeof(PunRPC), true) && m.GetParameters().Length == values.Length);
+            object[] parameters = method == null ? values : method.GetParameters().Select((p, i) => Convert(values[i], p.ParameterType)).ToArray();
+            if (!PhotonCloud.ReceiveRPC(id, go.GetComponent<PhotonView>(), args[2], parameters))
+                throw new CommandError("no player " + id + " elsewhere in the room");
+            return string.Empty;
         }
 
         /// <summary>remote ID X,Y[,Z]: the cube of player ID elsewhere appears there, or, once it is here, its owner sends that position as its ExtraLerp writes it.</summary>

@@ -1,6 +1,6 @@
 // The start: does Unity's part on the stand-ins. It starts the stand-in game server, loads the
-// first scene (the menu, or the scene named as the argument), prints every log line and reads
-// typed commands from standard input until quit or the end of input.
+// first scene (the menu, or the scene named as the argument), seeds Random from the clock, prints
+// every log line and reads typed commands from standard input until quit or the end of input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +38,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Game.Start(Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs", args.Length > 0 ? args[0] : "menu");
+            UnityEngine.Random.InitState(Environment.TickCount);
             GameServer.Version = Environment.GetEnvironmentVariable("GAME_SERVER_VERSION") ?? GameServer.Version;
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

@@ -110,7 +110,7 @@ public class PhotonView : Photon.MonoBehaviour
             Execute(methodName, parameters);
     }
 
-    void Execute(string methodName, object[] parameters)
+    internal void Execute(string methodName, object[] parameters)
     {
         if (!this)
             return;
@@ -375,11 +375,11 @@ public static class PhotonCloud
         return r;
     }
 
-    /// <summary>A player elsewhere joins the current room; OnPhotonPlayerConnected follows on the next frame.</summary>
+    /// <summary>A player elsewhere joins the current room, unless it is closed or full; OnPhotonPlayerConnected follows on the next frame.</summary>
     public static PhotonPlayer PlayerJoins()
     {
         Room r = PhotonNetwork.room;
-        if (r == null)
+        if (r == null || !r.open || (r.maxPlayers > 0 && r.players.Count >= r.maxPlayers))
             return null;
         PhotonPlayer p = PhotonNetwork.AddPlayer(r);
         Engine.later.Add(() => PhotonNetwork.Send("OnPhotonPlayerConnected", p));
@@ -397,6 +397,16 @@ public static class PhotonCloud
         if (r.masterId == id)
             r.masterId = r.players.Min(x => x.ID);
         Engine.later.Add(() => PhotonNetwork.Send("OnPhotonPlayerDisconnected", p));
+        return true;
+    }
+
+    /// <summary>An RPC that player ID elsewhere sends to this view runs here as received; false when no such player is in the room.</summary>
+    public static bool ReceiveRPC(int senderId, PhotonView view, string methodName, object[] parameters)
+    {
+        Room r = PhotonNetwork.room;
+        if (r == null || senderId == PhotonNetwork.player.ID || !r.players.Any(p => p.ID == senderId))
+            return false;
+        view.Execute(methodName, parameters);
         return true;
     }
 

@@ -118,10 +118,9 @@ public class MatchTests : GameTest
         Assert.Equal(arrows, Arrows());
     }
 
-    /// <summary>A duel against the bot, won with five kills.</summary>
+    /// <summary>The player's five kills of the other cube, which win a duel.</summary>
     static void FiveKills()
     {
-        BotMatch();
         for (int i = 0; i < 5; i++)
         {
             Do(i > 0 ? "wait 2.1" : string.Empty);
@@ -132,6 +131,7 @@ public class MatchTests : GameTest
     [Fact]
     public void Five_kills_end_the_duel_the_players_stop_and_four_seconds_later_the_menu_counts_the_game()
     {
+        BotMatch();
         FiveKills();
         Assert.True(Active("finish"));
         Assert.False(Active("joystick_move"));
@@ -152,6 +152,7 @@ public class MatchTests : GameTest
     public void The_fifth_game_opens_the_rate_prompt_at_the_menu_and_rate_opens_the_store()
     {
         Settings.myPlayGame = 4;
+        BotMatch();
         FiveKills();
         Do("wait 4.1");
         Assert.True(Active("panel_rate"));
@@ -198,22 +199,26 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void A_ranked_win_gives_back_the_stake_with_the_elo_gain_and_extends_the_streak_and_a_defeat_ends_it()
+    public void A_ranked_win_gives_back_the_stake_with_the_elo_gain_against_the_rating_sent_and_extends_the_streak_and_a_defeat_ends_it()
     {
         Settings.myRating = 1600;
-        Settings.myLastEnemy = 1600;
         Settings.myRankedWin = 2;
-        foreach (string winner in new[] { "1", "9" })
-        {
-            Do("call GameState GameStateScript.Play ranked", "wait 75");
-            Assert.Equal(0, Settings.myRankedWin);
-            for (int i = 0; i < 5; i++)
-                Do("call score ScoreScript.Player_score " + winner);
-            Do("wait 4.1");
-            Assert.Equal("menu", Application.loadedLevelName);
-            Assert.Equal(winner == "1" ? 1615 : 1595, Settings.myRating);
-            Assert.Equal(winner == "1" ? 3 : 0, Settings.myRankedWin);
-        }
+        Do("call GameState GameStateScript.Play ranked", "wait 4", "join", "wait 2", "send 2 WaitingRoom sendRating 1700", "send 2 WaitingRoom setReadyP2",
+            "wait 7", "remote 2 8,-4");
+        Assert.Equal(1580, Settings.myRating);
+        FiveKills();
+        Do("wait 4.1");
+        Assert.Equal("menu", Application.loadedLevelName);
+        Assert.Equal(1619, Settings.myRating);
+        Assert.Equal(3, Settings.myRankedWin);
+
+        Do("call GameState GameStateScript.Play ranked", "wait 75");
+        Assert.Equal(0, Settings.myRankedWin);
+        for (int i = 0; i < 5; i++)
+            Do("call score ScoreScript.Player_score 9");
+        Do("wait 4.1");
+        Assert.Equal(1599, Settings.myRating);
+        Assert.Equal(0, Settings.myRankedWin);
         Assert.Equal(2, Settings.myPlayGame);
     }
 

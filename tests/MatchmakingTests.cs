@@ -118,6 +118,24 @@ public class MatchmakingTests : GameTest
     }
 
     [Fact]
+    public void Joining_a_duel_made_elsewhere_follows_the_masters_messages_and_the_full_room_takes_nobody_more()
+    {
+        Do("open myLobby 2 1", "call GameState GameStateScript.SavePseudo Archer");
+        Play("duel");
+        Assert.Equal(2, PhotonNetwork.player.ID);
+        Do("send 1 WaitingRoom nbr_player 2", "send 1 WaitingRoom GameReady false", "wait 2", "send 1 WaitingRoom mapSelected 4", "wait 1.1");
+        Assert.Equal(new[] { 5 }, Levels);
+        Assert.Equal("Archer", Get<UnityEngine.UI.Text>("loadingPlayer_b_name").text);
+        Assert.Equal("nobody joins: the room is full", Do("join"));
+
+        Do("wait 20");
+        Assert.Equal("game", State);
+        Assert.Equal(Position("spawn_2"), Position("PlayerArrow(Clone)"));
+        Assert.Null(Commands.Find("PlayerArrow(Clone)#2"));
+        Assert.False(Logged("Bot / Game / Start"));
+    }
+
+    [Fact]
     public void Ranked_brings_the_bot_after_60_seconds_and_takes_20_points_as_the_match_begins()
     {
         Settings.myRating = 1700;
