@@ -64,6 +64,9 @@ public class Room
     public ExitGames.Client.Photon.Hashtable customProperties = new ExitGames.Client.Photon.Hashtable();
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     internal int masterId, lastId;
+
+    /// <summary>Open, with room for one more player.</summary>
+    internal bool takesOneMore { get { return open && (maxPlayers == 0 || players.Count < maxPlayers); } }
 }
 
 public class PhotonMessageInfo { }
@@ -212,8 +215,7 @@ public static class PhotonNetwork
         }
         Engine.later.Add(() =>
         {
-            Room found = rooms.FirstOrDefault(r => r.open && r.visible && r.lobby == typedLobby.name
-                && (r.maxPlayers == 0 || r.players.Count < r.maxPlayers)
+            Room found = rooms.FirstOrDefault(r => r.takesOneMore && r.visible && r.lobby == typedLobby.name
                 && (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
                 && Matches(r, sqlLobbyFilter));
             if (found == null)
@@ -278,7 +280,7 @@ public static class PhotonNetwork
             Room r = rooms.FirstOrDefault(x => x.name == roomName);
             if (r == null)
                 rooms.Add(r = NewRoom(roomName, roomOptions, typedLobby));
-            if (!r.open || (r.maxPlayers > 0 && r.players.Count >= r.maxPlayers))
+            if (!r.takesOneMore)
                 Send("OnPhotonJoinRoomFailed", new object[] { (short)32765, "Game full" });
             else
                 Enter(r);
@@ -379,7 +381,7 @@ public static class PhotonCloud
     public static PhotonPlayer PlayerJoins()
     {
         Room r = PhotonNetwork.room;
-        if (r == null || !r.open || (r.maxPlayers > 0 && r.players.Count >= r.maxPlayers))
+        if (r == null || !r.takesOneMore)
             return null;
         PhotonPlayer p = PhotonNetwork.AddPlayer(r);
         Engine.later.Add(() => PhotonNetwork.Send("OnPhotonPlayerConnected", p));
