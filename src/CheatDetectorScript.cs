@@ -21,7 +21,8 @@ public class CheatDetectorScript : MonoBehaviour {
   private void Update() {}
 
   private void OnSpeedHackDetected() {
-    googleAnalytics.LogEvent("Cheat", "Speed hack", string.Empty, 1);
+    if (googleAnalytics)
+      googleAnalytics.LogEvent("Cheat", "Speed hack", string.Empty, 1);
 
     Debug.Log("Gotcha!");
     Application.Quit();

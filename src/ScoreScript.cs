@@ -207,13 +207,13 @@ public class ScoreScript : Photon.MonoBehaviour {
 				    if (s.id_player == PhotonNetwork.player.ID+""){
 					    if(GameStateScript.curr_game == GameStateScript.game.normal1vs1){
 						    if(s.GetScore() >= 5 || forceWin){
-                                if (WaitingRoomScript.againstBot)
+                                if (WaitingRoomScript.againstBot && googleAnalytics)
                                 {
                                    googleAnalytics.LogEvent("Bot", "Game", "Win", 1);
                                 }
 							    GameStateScript.curr_state = GameStateScript.state.win_1vs1;
 						    }else{
-                                if (WaitingRoomScript.againstBot)
+                                if (WaitingRoomScript.againstBot && googleAnalytics)
                                 {
                                    googleAnalytics.LogEvent("Bot", "Game", "Defeat", 1);
                                 }
@@ -236,13 +236,13 @@ public class ScoreScript : Photon.MonoBehaviour {
 					    if(GameStateScript.curr_game == GameStateScript.game.ranked){
 						    if(s.GetScore() >= 5 || forceWin)
                             {
-                                if (WaitingRoomScript.againstBot)
+                                if (WaitingRoomScript.againstBot && googleAnalytics)
                                 {
                                    googleAnalytics.LogEvent("Bot", "Game", "Win", 1);
                                 }
 							    GameStateScript.curr_state = GameStateScript.state.win_ranked;
 						    }else{
-                                if (WaitingRoomScript.againstBot)
+                                if (WaitingRoomScript.againstBot && googleAnalytics)
                                 {
                                    googleAnalytics.LogEvent("Bot", "Game", "Defeat", 1);
                                 }
@@ -375,7 +375,7 @@ public class ScoreScript : Photon.MonoBehaviour {
             isSlow = true;
             Time.timeScale = speed;
         }
-        else
+        else if (speed != 0.5f)
         {
             logo_latency.SetActive(false);
             isSlow = false;

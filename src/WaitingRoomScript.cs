@@ -190,19 +190,25 @@ public class WaitingRoomScript : Photon.MonoBehaviour
 
     /// <summary>
     /// Waits for the key request, then uses the returned text both as the code shown to friends and
-    /// as the room name. The room is hidden, so players can only enter it by that name.
+    /// as the room name. The room is hidden, so players can only enter it by that name. A failed
+    /// request or an empty reply shows the connection panel instead.
     /// </summary>
     IEnumerator GameName(WWW w)
     {
         yield return w;
 
    
+        if (w.error == null && w.text != string.Empty)
+        {
             RoomOptions roomOptions = new RoomOptions() { isVisible = false, maxPlayers = 4 };
 
             waitingCanvas = GameObject.Find("Canvas").GetComponent<WaitingCanvasScript>();
             waitingCanvas.Show_friends_menu(w.text);
 
             PhotonNetwork.JoinOrCreateRoom(w.text, roomOptions, TypedLobby.Default);
+        }
+        else
+            panel_connection_issue.SetActive(true);
 
     }
 
@@ -222,7 +228,8 @@ public class WaitingRoomScript : Photon.MonoBehaviour
                 WWW file = new WWW("http://games.example/get_key.php");
             
       
-                    googleAnalytics.LogEvent("Game mode", "Create", "friends", 1);
+                    if (googleAnalytics)
+                        googleAnalytics.LogEvent("Game mode", "Create", "friends", 1);
                     StartCoroutine(GameName(file));
                     
   
@@ -377,7 +384,8 @@ public class WaitingRoomScript : Photon.MonoBehaviour
         // objects cleared before the bot match starts.
         if (count_player == 1)
         {
-            googleAnalytics.LogEvent("Bot", "Game", "Start", 1);
+            if (googleAnalytics)
+                googleAnalytics.LogEvent("Bot", "Game", "Start", 1);
             againstBot = true;
             Close_destroy();
             photonView.RPC("GameReady", PhotonTargets.AllBuffered, false);
@@ -396,7 +404,8 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     {
         GameStateScript.curr_game = GameStateScript.game.duel;
         StopCoroutine("LaunchBot");
-        googleAnalytics.LogEvent("Bot", "Game", "Offline", 1);
+        if (googleAnalytics)
+            googleAnalytics.LogEvent("Bot", "Game", "Offline", 1);
         volonteerBot = true;
         againstBot = true;
         if (PhotonNetwork.connected)
@@ -497,8 +506,8 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// In ffa the match starts when the fourth player is in. Only the master closes the room, but
-    /// every client calls GameReady.
+    /// In ffa the match starts when the fourth player is in. Only the master closes the room and
+    /// calls GameReady for every client.
     /// </summary>
     [PunRPC]
     void nbr_player(int nbr_player)
@@ -507,9 +516,11 @@ public class WaitingRoomScript : Photon.MonoBehaviour
         if (PhotonNetwork.playerList.Length == 4 && GameStateScript.curr_game == GameStateScript.game.ffa)
         {
             if (PhotonNetwork.isMasterClient)
+            {
                 Close_destroy();
 
-            photonView.RPC("GameReady", PhotonTargets.AllBuffered, false);
+                photonView.RPC("GameReady", PhotonTargets.AllBuffered, false);
+            }
         }
     }
 
@@ -525,7 +536,8 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     [PunRPC]
     void GameReady(bool friends)
     {
-        googleAnalytics.LogEvent("Game mode", "Launch", string.Empty + GameStateScript.curr_game, 1);
+        if (googleAnalytics)
+            googleAnalytics.LogEvent("Game mode", "Launch", string.Empty + GameStateScript.curr_game, 1);
         StopCoroutine("LaunchBot");
 
         // A friends room is played as a duel with two players and as ffa with more. With fewer
@@ -1010,7 +1022,10 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     void OnConnectionFail()
     {
         Debug.Log("OnConnectionFail");
-        panel_deco.SetActive(true);
+        if (panel_deco)
+            panel_deco.SetActive(true);
+        else
+            panel_connection_issue.SetActive(true);
     }
 
     void OnFailedToConnectToPhoton()

@@ -293,8 +293,24 @@ public class MatchmakingTests : GameTest
     }
 
     [Fact]
+    public void A_player_who_fills_a_free_for_all_room_loads_the_level_once_on_the_masters_call()
+    {
+        Do("open myLobby 4 2");
+        Play("ffa");
+        Do("join", "join", "send 1 WaitingRoom nbr_player 4", "wait 2");
+        Assert.Equal("waiting", Application.loadedLevelName);
+        Do("send 1 WaitingRoom GameReady false", "wait 3");
+        Assert.Equal(1, Count("Loading scene level_ffa"));
+    }
+
+    [Fact]
     public void A_dropped_connection_shows_panel_deco_and_an_unreachable_server_the_connection_panel()
     {
+        Play("duel");
+        Do("drop");
+        Assert.True(Active("panel_connection_issue"));
+
+        Do("pause");
         Play("duel", Joined + 18);
         Assert.False(Active("panel_deco"));
         Do("drop");
