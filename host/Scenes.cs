@@ -291,7 +291,6 @@ namespace Host
             Go("icon_latency");
             BoxGeneratorScript boxes = Go("Box Generator").AddComponent<BoxGeneratorScript>();
             boxes.enabled = false;
-            boxes.can_pop = false;
             Go("BOT_Generator").AddComponent<BotGeneratorScript>().enabled = false;
             Go("panel_deco");
             for (int i = 1; i <= 9; i++)

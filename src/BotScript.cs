@@ -54,6 +54,7 @@ public class BotScript : MonoBehaviour {
 	void OnDisable()
 	{
 		StopAllCoroutines ();
+		askFire = canFire = checkPos = true;
 	}
 	// Use this for initialization
 	void Start ()
@@ -147,7 +148,7 @@ public class BotScript : MonoBehaviour {
 		{
 			aim_y = 3f;
 		}
-		else if (distance_ennemy < 20)
+		else
 		{
 			aim_y = 4.5f;
 		}

@@ -4,7 +4,7 @@ public class BoxGeneratorScript : MonoBehaviour
 {
 
 	public float rate = 1f;
-	public bool can_pop = true;
+	public bool can_pop = false;
 	private PlayerController[] all_playersController;
 	private BoxScript boxScript;
 	// Use this for initialization
@@ -26,6 +26,7 @@ public class BoxGeneratorScript : MonoBehaviour
 			can_pop = false;
 			GameObject temp = (GameObject)PhotonNetwork.Instantiate ("Box", new Vector3 (Random.Range(-10f,10f), 9, 0), Quaternion.identity,0);
 			boxScript = temp.GetComponent<BoxScript>();
+			DefineAllPlayers();
 			boxScript.DefineAllPlayers(all_playersController);
 			Invoke("Allow_pop", Random.Range(12,30));
 		}

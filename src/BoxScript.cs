@@ -132,8 +132,10 @@ public class BoxScript : Photon.MonoBehaviour {
         int id =
             cols[i].transform.GetComponent<PlayerController>().GetID();
 
-        playerController.photonView.RPC(
-            "ArrowScore", PhotonTargets.AllBuffered, id);
+        if (playerController) {
+          playerController.photonView.RPC(
+              "ArrowScore", PhotonTargets.AllBuffered, id);
+        }
       }
     }
   }

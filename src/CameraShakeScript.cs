@@ -20,7 +20,7 @@ public class CameraShakeScript : MonoBehaviour {
 
     if (shake > 0) {
       myCamera.transform.localPosition =
-          Random.insideUnitSphere * shakeAmount;
+          defaultPos + Random.insideUnitSphere * shakeAmount;
 
       shake -= Time.deltaTime * decreaseFactor;
     } else {

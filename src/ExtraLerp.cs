@@ -82,7 +82,7 @@ public class ExtraLerp : Photon.MonoBehaviour {
   }
 
   private void UpdateNetworkedRotation() {
-    transform.rotation = Quaternion.RotateTowards(
-        transform.rotation, latestCorrectRot, speedRotation * Time.deltaTime);
+    transform.localRotation = Quaternion.RotateTowards(
+        transform.localRotation, latestCorrectRot, speedRotation * Time.deltaTime);
   }
 }

@@ -10,6 +10,12 @@ public class ScreenShakeScript : MonoBehaviour
     public float shake;			
     public float shakeAmount = 0.7f;
     public float decreaseFactor = 1.0f;
+    private Vector3 defaultPos;
+
+    void Awake()
+    {
+        defaultPos = myCamera.transform.localPosition;
+    }
 
     void Update()
     {
@@ -17,10 +23,13 @@ public class ScreenShakeScript : MonoBehaviour
         {
             myCamera.transform.localPosition = Random.insideUnitSphere * shakeAmount;
             shake -= Time.deltaTime * decreaseFactor;
+            if (shake <= 0)
+                myCamera.transform.localPosition = defaultPos;
         }
         else
         {
-            // Resets a negative remainder but leaves the camera at its last shaken offset.
+            // Resets a negative remainder; the camera was put back at its rest position when the
+            // timer ran out.
             shake = 0f;
         }
     }

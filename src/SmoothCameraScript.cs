@@ -61,14 +61,15 @@ public class SmoothCameraScript : MonoBehaviour
     void DefineTarget()
     {
         Vector3 allPos = new Vector3();
-        if (pos_player >= 1 && all_players[0])         allPos += all_players[0].position;
-        if (pos_player >= 2 && all_players[1])            allPos += all_players[1].position;
-        if (pos_player >= 3 && all_players[2])         allPos += all_players[2].position;
-        if (pos_player >= 4 && all_players[3])         allPos += all_players[3].position;
+        int present = 0;
+        if (pos_player >= 1 && all_players[0]) { allPos += all_players[0].position; present++; }
+        if (pos_player >= 2 && all_players[1]) { allPos += all_players[1].position; present++; }
+        if (pos_player >= 3 && all_players[2]) { allPos += all_players[2].position; present++; }
+        if (pos_player >= 4 && all_players[3]) { allPos += all_players[3].position; present++; }
 
-        // Divides by the number registered even if a player's Transform is gone, which pulls the
-        // average toward the origin. Example: players at y 2 and 4 with pos_player 2 give 3.
-        target = allPos / pos_player;
+        // The average of the players still present. Example: players at y 2 and 4 give 3; with
+        // none left the target is zero, so the camera stays still.
+        target = present > 0 ? allPos / present : Vector3.zero;
     }
 
     void DefineTargetNew()
@@ -78,9 +79,9 @@ public class SmoothCameraScript : MonoBehaviour
         {
             if (all_players[0] && all_players[1])
             {
-                // Half the straight distance, including any y difference, used as an x offset from
-                // player 0. Players at x -4 and 4 give 0.
-                middle = Vector3.Distance(all_players[0].position, all_players[1].position)/2;
+                // Half the x distance, used as an x offset from player 0. Players at x -4 and 4
+                // give 0.
+                middle = Mathf.Abs(all_players[0].position.x - all_players[1].position.x)/2;
                 if (all_players[0].position.x < all_players[1].position.x)
                 {
                     target2 = new Vector3(all_players[0].position.x + middle,target.y, target.z);
@@ -120,7 +121,7 @@ public class SmoothCameraScript : MonoBehaviour
                 count++;
             }
 
-            if (all_players[3])
+            if (pos_player >= 4 && all_players[3])
             {
                 count++;
             }
@@ -145,7 +146,7 @@ public class SmoothCameraScript : MonoBehaviour
                 count++;
             }
 
-            if (all_players[3])
+            if (pos_player >= 4 && all_players[3])
             {                
                 posX[count] = all_players[3].position.x;
                 count++;

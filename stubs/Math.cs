@@ -157,6 +157,7 @@ namespace UnityEngine
         public static float Min(params float[] values) { return values.Length == 0 ? 0 : values.Min(); }
         public static float Max(params float[] values) { return values.Length == 0 ? 0 : values.Max(); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Abs(float f) { return Math.Abs(f); }
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 
         /// <summary>A critically damped spring toward the target over about smoothTime, over this frame's deltaTime.</summary>

@@ -246,6 +246,11 @@ public class MatchTests : GameTest
         Arrow shot = Engine.Objects.Last(o => o.name == BotGeneratorScript.projectiles + "(Clone)").GetComponent<Arrow>();
         Assert.True(Arrows(BotGeneratorScript.projectiles + "(Clone)") > shots);
         Assert.Equal(Get<PlayerController>(Bot), shot.myPlayer);
+
+        Do("set " + Bot + " BotScript.enabled false", "set " + Bot + " BotScript.enabled true");
+        shots = Arrows(BotGeneratorScript.projectiles + "(Clone)");
+        Do("wait 3");
+        Assert.True(Arrows(BotGeneratorScript.projectiles + "(Clone)") > shots);
     }
 
     [Fact]
@@ -317,6 +322,21 @@ public class MatchTests : GameTest
         Shoot("Box(Clone)#3");
         Assert.False(Active("body#2"));
         Assert.True(Active("body"));
+        Assert.Equal("1", Text("score_text"));
+    }
+
+    [Fact]
+    public void A_box_that_pops_once_a_late_player_is_in_scores_his_death_for_the_shooter()
+    {
+        HumanMatch();
+        Do("remote 2 2,-4");
+        int boxes = Arrows("Box(Clone)");
+        while (Arrows("Box(Clone)") == boxes)
+            Do("wait 0.5");
+        string box = "Box(Clone)#" + Arrows("Box(Clone)");
+        Do("set " + box + " Transform.position 0,-4", "set " + Me + " Transform.position -8,-4");
+        Shoot(box);
+        Assert.False(Active("body#2"));
         Assert.Equal("1", Text("score_text"));
     }
 
