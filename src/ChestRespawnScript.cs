@@ -17,7 +17,7 @@ public class ChestRespawnScript : MonoBehaviour {
 
   private void OnEnable() {
     if (volume > 0) {
-      AudioSource.PlayClipAtPoint(sounds[0], Vector3.zero, 1);
+      AudioSource.PlayClipAtPoint(sounds[0], Vector3.zero, volume);
     }
   }
 

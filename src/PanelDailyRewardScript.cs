@@ -55,11 +55,8 @@ public class PanelDailyRewardScript : MonoBehaviour
         // curr_day is set to -1 here and is not changed again in this file.
         curr_day = day;
 
-        // If parsing fails, day is left at 0. Any non-empty reply, even one that is not a number,
-        // still goes on.
-        int.TryParse(w.text, out day);
-
-        if (w.text != string.Empty) {
+        // Only a reply that is a number goes on; an empty one or an error page is ignored.
+        if (int.TryParse(w.text, out day)) {
             // A stored value of 0 always shows the panel, so a first launch always offers a
             // reward.
             if (day != PlayerPrefs.GetInt("day_reward", 0) || PlayerPrefs.GetInt("day_reward", 0) == 0) {
