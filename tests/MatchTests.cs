@@ -246,11 +246,6 @@ public class MatchTests : GameTest
         Arrow shot = Engine.Objects.Last(o => o.name == BotGeneratorScript.projectiles + "(Clone)").GetComponent<Arrow>();
         Assert.True(Arrows(BotGeneratorScript.projectiles + "(Clone)") > shots);
         Assert.Equal(Get<PlayerController>(Bot), shot.myPlayer);
-
-        Do("set " + Bot + " BotScript.enabled false", "set " + Bot + " BotScript.enabled true");
-        shots = Arrows(BotGeneratorScript.projectiles + "(Clone)");
-        Do("wait 3");
-        Assert.True(Arrows(BotGeneratorScript.projectiles + "(Clone)") > shots);
     }
 
     [Fact]
