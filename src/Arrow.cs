@@ -71,7 +71,7 @@ public class Arrow : Photon.MonoBehaviour
 		{
 			photonView.RPC("FireWeapon", PhotonTargets.All);
 		}
-		float bonusAcuracy = 750 + (750 * (((float)accuracy) * 0.6f)/100);
+		float bonusAcuracy = 750 + (750 * (accuracy * 0.6f)/100);
 		timeLoad *= 0.6f;
 		if(timeLoad < 0)
 		{

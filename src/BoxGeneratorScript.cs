@@ -24,7 +24,7 @@ public class BoxGeneratorScript : MonoBehaviour
 		if(can_pop)
 		{
 			can_pop = false;
-			GameObject temp = (GameObject)PhotonNetwork.Instantiate ("Box", new Vector3 (Random.Range(-10f,10f), 9, 0), Quaternion.identity,0);
+			GameObject temp = PhotonNetwork.Instantiate ("Box", new Vector3 (Random.Range(-10f,10f), 9, 0), Quaternion.identity,0);
 			boxScript = temp.GetComponent<BoxScript>();
 			DefineAllPlayers();
 			boxScript.DefineAllPlayers(all_playersController);

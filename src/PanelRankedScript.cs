@@ -252,7 +252,7 @@ public class PanelRankedScript : MonoBehaviour
 
         UIWins.text = string.Empty + wins;
 
-        allSlider[posRank].value = (float)wins;
+        allSlider[posRank].value = wins;
 
         DefineRewards(posRank, wins);
         HideRewardsCollected(posRank, wins);
