@@ -225,13 +225,13 @@ public class Arrow : Photon.MonoBehaviour
 	}
 	void CheckPlayerAround()
 	{
-		Collider [] listBrick = Physics.OverlapSphere(transform.position, 2.1f, (1 << 12));
-		for(int index = 0; index < listBrick.Length; index++)
+		Collider [] cols = Physics.OverlapSphere(transform.position, 2.1f, (1 << 12));
+		for(int index = 0; index < cols.Length; index++)
 		{
-			if(listBrick[index].transform.tag == "Player")
+			if(cols[index].transform.tag == "Player")
 			{
-				listBrick[index].transform.GetComponent<PhotonView>().RPC("GoDie",PhotonTargets.All);
-				int death_id = listBrick[index].transform.GetComponent<PlayerController>().GetID();
+				cols[index].transform.GetComponent<PhotonView>().RPC("GoDie",PhotonTargets.All);
+				int death_id = cols[index].transform.GetComponent<PlayerController>().GetID();
 				myPlayer.photonView.RPC("ArrowScore",PhotonTargets.AllBuffered, death_id);
 			}
 		}

@@ -24,8 +24,8 @@ public class BoxGeneratorScript : MonoBehaviour
 		if(can_pop)
 		{
 			can_pop = false;
-			GameObject temp = PhotonNetwork.Instantiate ("Box", new Vector3 (Random.Range(-10f,10f), 9, 0), Quaternion.identity,0);
-			boxScript = temp.GetComponent<BoxScript>();
+			GameObject box = PhotonNetwork.Instantiate ("Box", new Vector3 (Random.Range(-10f,10f), 9, 0), Quaternion.identity,0);
+			boxScript = box.GetComponent<BoxScript>();
 			DefineAllPlayers();
 			boxScript.DefineAllPlayers(all_playersController);
 			Invoke("Allow_pop", Random.Range(12,30));
@@ -34,11 +34,11 @@ public class BoxGeneratorScript : MonoBehaviour
 	private void DefineAllPlayers()
 	{
 		print("Define Player");
-		GameObject [] temp = GameObject.FindGameObjectsWithTag("Player");
-		all_playersController = new PlayerController[temp.Length];
+		GameObject [] players = GameObject.FindGameObjectsWithTag("Player");
+		all_playersController = new PlayerController[players.Length];
 		for(int i = 0; i < all_playersController.Length; i++)
 		{
-			all_playersController[i] = temp[i].GetComponent<PlayerController>();
+			all_playersController[i] = players[i].GetComponent<PlayerController>();
 		}
 	}
 	private void Pop_smash()

@@ -48,8 +48,8 @@ public class BoxScript : Photon.MonoBehaviour {
       if (collider.tag == "Player" && curr_state != state.took) {
         photonView.RPC("Player_took", PhotonTargets.All);
 
-        int b = Random.Range(0, 3);
-        collider.GetComponent<PlayerController>().ReceiveBuff(b);
+        int buff = Random.Range(0, 3);
+        collider.GetComponent<PlayerController>().ReceiveBuff(buff);
       }
 
       if (collider.tag == "Arrow" && curr_state == state.fall) {

@@ -40,12 +40,12 @@ public class CameraMenuScript : MonoBehaviour {
     }
   }
 
-  public void MoveTo(Vector3 tmp) {
-    if ((transform.localPosition - tmp).magnitude < 0.1f) {
-      transform.localPosition = tmp;
+  public void MoveTo(Vector3 target) {
+    if ((transform.localPosition - target).magnitude < 0.1f) {
+      transform.localPosition = target;
     }
 
     transform.localPosition = Vector3.Lerp(
-        transform.localPosition, tmp, Time.deltaTime * speedLerp);
+        transform.localPosition, target, Time.deltaTime * speedLerp);
   }
 }

@@ -87,20 +87,20 @@ public class CharacterCustomizeScript : MonoBehaviour {
 
     cubeMeshRenderer.material = cubeColor[cc];
 
-    Transform[] tours = transform.Find("Hairs/" + h)
-                            .GetComponentsInChildren<Transform>();
+    Transform[] children = transform.Find("Hairs/" + h)
+                               .GetComponentsInChildren<Transform>();
 
-    foreach (Transform tour in tours) {
-      if (tour.name == "hair") {
-        tour.GetComponent<MeshRenderer>().material = hairColor[hc];
+    foreach (Transform child in children) {
+      if (child.name == "hair") {
+        child.GetComponent<MeshRenderer>().material = hairColor[hc];
       }
     }
 
-    tours = transform.Find("Faces/" + f).GetComponentsInChildren<Transform>();
+    children = transform.Find("Faces/" + f).GetComponentsInChildren<Transform>();
 
-    foreach (Transform tour in tours) {
-      if (tour.name == "sourcil") {
-        tour.GetComponent<MeshRenderer>().material = hairColor[hc];
+    foreach (Transform child in children) {
+      if (child.name == "sourcil") {
+        child.GetComponent<MeshRenderer>().material = hairColor[hc];
       }
     }
   }
@@ -146,21 +146,21 @@ public class CharacterCustomizeScript : MonoBehaviour {
   }
 
   private void HairColor() {
-    Transform[] tours = transform.Find("Hairs/" + pos_hair)
-                            .GetComponentsInChildren<Transform>();
+    Transform[] children = transform.Find("Hairs/" + pos_hair)
+                               .GetComponentsInChildren<Transform>();
 
-    foreach (Transform tour in tours) {
-      if (tour.name == "hair") {
-        tour.GetComponent<MeshRenderer>().material =
+    foreach (Transform child in children) {
+      if (child.name == "hair") {
+        child.GetComponent<MeshRenderer>().material =
             hairColor[pos_hair_color];
       }
     }
 
-    tours = transform.Find("Faces/" + pos_faces).GetComponentsInChildren<Transform>();
+    children = transform.Find("Faces/" + pos_faces).GetComponentsInChildren<Transform>();
 
-    foreach (Transform tour in tours) {
-      if (tour.name == "sourcil") {
-        tour.GetComponent<MeshRenderer>().material =
+    foreach (Transform child in children) {
+      if (child.name == "sourcil") {
+        child.GetComponent<MeshRenderer>().material =
             hairColor[pos_hair_color];
       }
     }
@@ -190,26 +190,26 @@ public class CharacterCustomizeScript : MonoBehaviour {
     HairColor();
   }
 
-  private int NextValue(int tmp, GameObject[] goAll, bool previous) {
-    goAll[tmp].SetActive(false);
+  private int NextValue(int pos, GameObject[] goAll, bool previous) {
+    goAll[pos].SetActive(false);
 
     if (previous) {
-      tmp--;
+      pos--;
     } else {
-      tmp++;
+      pos++;
     }
 
-    if (tmp < 0) {
-      tmp = goAll.Length - 1;
+    if (pos < 0) {
+      pos = goAll.Length - 1;
     }
 
-    if (tmp >= goAll.Length) {
-      tmp = 0;
+    if (pos >= goAll.Length) {
+      pos = 0;
     }
 
-    goAll[tmp].SetActive(true);
+    goAll[pos].SetActive(true);
 
-    return tmp;
+    return pos;
   }
 
   public void SaveCube() {

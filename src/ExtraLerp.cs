@@ -32,10 +32,10 @@ public class ExtraLerp : Photon.MonoBehaviour {
   public void OnPhotonSerializeView(PhotonStream stream,
                                     PhotonMessageInfo info) {
     if (stream.isWriting) {
-      Vector3 temp = transform.localPosition;
+      Vector3 pos = transform.localPosition;
       Quaternion new_rotation = transform.localRotation;
 
-      stream.Serialize(ref temp);
+      stream.Serialize(ref pos);
       stream.Serialize(ref new_rotation);
     } else {
       Vector3 pos = Vector3.zero;

@@ -44,8 +44,8 @@ public class PanelDailyRewardScript : MonoBehaviour
     }
 
     public void CheckDay() {
-        WWW h = new WWW("http://zenvatragames.com/getDay.php");
-        StartCoroutine(Active_time(h));
+        WWW www = new WWW("http://zenvatragames.com/getDay.php");
+        StartCoroutine(Active_time(www));
     }
 
     IEnumerator Active_time(WWW w) {

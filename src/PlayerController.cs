@@ -175,9 +175,9 @@ public class PlayerController : Photon.MonoBehaviour
     /// Called where the box is owned; the buff reaches every copy of this cube, its owner's too.
     /// 0 shield, 1 double-size next arrow, 2 fire next arrow.
     /// </summary>
-    public void ReceiveBuff(int b)
+    public void ReceiveBuff(int buff)
     {
-        photonView.RPC("Buff", PhotonTargets.All, b);
+        photonView.RPC("Buff", PhotonTargets.All, buff);
     }
 
     public bool getShield()
@@ -186,18 +186,18 @@ public class PlayerController : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    void Buff(int b)
+    void Buff(int buff)
     {
-        if (b == 0)
+        if (buff == 0)
         {
             shield = true;
             shield_go.SetActive(true);
         }
-        else if (b == 1)
+        else if (buff == 1)
         {
             doubleSize = true;
         }
-        else if (b == 2)
+        else if (buff == 2)
         {
             fire = true;
         }

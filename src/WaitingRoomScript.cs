@@ -729,12 +729,12 @@ public class WaitingRoomScript : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    public void mapSelected(int k)
+    public void mapSelected(int map)
     {
-        Debug.Log("level " + k + "  // " + Application.loadedLevelName);
+        Debug.Log("level " + map + "  // " + Application.loadedLevelName);
         // Only 0..8 is accepted, since exactly nine level objects are looked up below; any other
         // value leaves the state unchanged.
-        if (k < 0 || k >= 9)
+        if (map < 0 || map >= 9)
             return;
         curr_state = state.game;
         levels = new GameObject[9];
@@ -753,7 +753,7 @@ public class WaitingRoomScript : Photon.MonoBehaviour
         foreach (GameObject go in levels)
             go.SetActive(false);
 
-        levels[k].SetActive(true);
+        levels[map].SetActive(true);
 
         respawns = new Transform[4];
         respawns[0] = GameObject.Find("spawn_1").transform;
