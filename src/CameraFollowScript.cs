@@ -21,7 +21,7 @@ public class CameraFollowScript : MonoBehaviour {
 
   private void LateUpdate() {
     if (player) {
-      float newPosition =
+      float newPosition_y =
           Mathf.SmoothDamp(transform.position.y, player.position.y + yOffset,
                            ref yVelocity, smoothTime);
 
@@ -29,7 +29,7 @@ public class CameraFollowScript : MonoBehaviour {
           transform.position.x, player.position.x, ref xVelocity, smoothTime);
 
       transform.position =
-          new Vector3(newPosition_x, newPosition, player.position.z + zOffset);
+          new Vector3(newPosition_x, newPosition_y, player.position.z + zOffset);
     }
   }
 }

@@ -8,10 +8,10 @@ public class CheckVersionScript : MonoBehaviour {
     WWW www = new WWW(
         "http://gameserver.example/action.php?action=get_version");
 
-    StartCoroutine(GameName(www));
+    StartCoroutine(Check_version(www));
   }
 
-  IEnumerator GameName(WWW w) {
+  IEnumerator Check_version(WWW w) {
     yield return w;
     float re;
     float.TryParse(w.text, out re);
